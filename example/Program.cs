@@ -1,6 +1,7 @@
 // The console host: it does the engine's part for the scripts in src/. It builds the scene, runs
 // frames and turns typed lines, from the keyboard or a piped file, into input and button presses.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -70,7 +71,7 @@ public static class Program
 	}
 
 	// Each active panel with what is on it, then where each live person stands on the screen.
-	static void Show(System.Collections.Generic.List<GameObject> panels)
+	static void Show(List<GameObject> panels)
 	{
 		foreach (var panel in panels.Where(p => p.activeSelf))
 			Console.WriteLine(panel.name + ": " + string.Join(" | ", panel.GetComponents<Component>().Select(Describe).Where(s => s != null)));

@@ -19,7 +19,6 @@ public class GameTests
 
 	public GameTests()
 	{
-		Engine.Clear();
 		PlayerPrefs.DeleteAll();
 		Restart();
 	}
