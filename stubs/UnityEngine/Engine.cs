@@ -32,7 +32,7 @@ namespace UnityEngine
 			Input.NextFrame();
 		}
 
-		public static T Find<T>() { return scene.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null); }
+		internal static T Find<T>() { return scene.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null); }
 
 		// Sends a message, such as OnApplicationQuit, to every script of the scene.
 		public static void SendAll(string message, params object[] args)
