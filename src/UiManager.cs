@@ -198,10 +198,10 @@ public class UiManager : MonoBehaviour {
 		u3_cost_text.text = "$" + getUpgradePrize (3).ToString("N0");
 		u4_cost_text.text = "$" + getUpgradePrize (4).ToString("N0");
 
-		u1_Image.sprite = money > getUpgradePrize (1) ? buttonEnableImage : buttonDisableImage;
-		u2_Image.sprite = money > getUpgradePrize (2) ? buttonEnableImage : buttonDisableImage;
-		u3_Image.sprite = money > getUpgradePrize (3) ? buttonEnableImage : buttonDisableImage;
-		u4_Image.sprite = money > getUpgradePrize (4) ? buttonEnableImage : buttonDisableImage;
+		u1_Image.sprite = money >= getUpgradePrize (1) ? buttonEnableImage : buttonDisableImage;
+		u2_Image.sprite = money >= getUpgradePrize (2) ? buttonEnableImage : buttonDisableImage;
+		u3_Image.sprite = money >= getUpgradePrize (3) ? buttonEnableImage : buttonDisableImage;
+		u4_Image.sprite = money >= getUpgradePrize (4) ? buttonEnableImage : buttonDisableImage;
 	}
 
 	double get24HourIdlePrize(){

@@ -267,7 +267,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void PricesFollowTheTableAndAButtonLightsUpAboveThePrice()
+	public void PricesFollowTheTableAndAButtonLightsUpAtThePrice()
 	{
 		var prices = new[] { 10, 32, 66, 134, 230, 384, 574, 848, 1170, 1600, 2054 };
 		for (int level = 1; level <= prices.Length; level++)
@@ -277,7 +277,7 @@ public class GameTests
 			Assert.Equal("$" + prices[level - 1].ToString("N0"), ui.u3_cost_text.text);
 		}
 		ui.earnMoney(10);
-		Assert.Equal("grey button", ui.u1_Image.sprite.name);
+		Assert.Equal("green button", ui.u1_Image.sprite.name);
 		ui.upgradeClicked(1);
 		Assert.Equal(2, ui.U1_LEVEL);
 		Assert.Equal("$0", ui.moneyText.text);
