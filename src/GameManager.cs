@@ -121,12 +121,12 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < UpgradeParameters.instance.GetEnemyCount(); i++)
         {
-            var enmmy = Instantiate(enemyPrefab, Vector3.one * 50f, Quaternion.identity);
+            var enemy = Instantiate(enemyPrefab, Vector3.one * 50f, Quaternion.identity);
             // The x value is uniform in plus or minus renderArea.x, and z runs from 1.5 to
             // renderArea.y plus the extra; with (5, 9) and an extra of 3, z falls in 1.5 to 12.
-            enmmy.transform.position = new Vector3(Random.Range(-renderArea.x, renderArea.x), 0, Random.Range(1.5f, renderArea.y + UpgradeParameters.instance.GetExtraZforSpawnEnemy()));
-            enmmy.GetComponent<Enemy>().MakeAlive();
-            activeEnemyList.Add(enmmy.GetComponent<Enemy>());
+            enemy.transform.position = new Vector3(Random.Range(-renderArea.x, renderArea.x), 0, Random.Range(1.5f, renderArea.y + UpgradeParameters.instance.GetExtraZforSpawnEnemy()));
+            enemy.GetComponent<Enemy>().MakeAlive();
+            activeEnemyList.Add(enemy.GetComponent<Enemy>());
         }
 
         // The state is set only after the reset and spawning, so kills and losses during setup are

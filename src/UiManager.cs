@@ -58,13 +58,13 @@ public class UiManager : MonoBehaviour {
 	public Text earnedMoneyTxt;
 	public Text killedPersonSuccesTxt;
 	public GameObject succedPanel;
-	public void Success(int killedCOunt){
+	public void Success(int killedCount){
 		if (completedLvlTxt == null || earnedMoneyTxt == null || killedPersonSuccesTxt == null)
 			return;
 		completedLvlTxt.text = "Level " + GAME_LEVEL;
-		earnedMoneyTxt.text = "$" + killedCOunt;
-		killedPersonSuccesTxt.text = killedCOunt.ToString() + "/" + killedCOunt.ToString() + " People";
-		earnMoney (killedCOunt);
+		earnedMoneyTxt.text = "$" + killedCount;
+		killedPersonSuccesTxt.text = killedCount.ToString() + "/" + killedCount.ToString() + " People";
+		earnMoney (killedCount);
 		succedPanel.SetActive (true);
 		gamePanel.SetActive (false);
 	}
@@ -74,11 +74,11 @@ public class UiManager : MonoBehaviour {
 	public Text killedPersonFailtxt;
 	public Text failEarnedMoneyText;
 	public GameObject failPanel;
-	public void Fail(int killedCOunt){
+	public void Fail(int killedCount){
 		failLeveltxt.text = "Level " + GAME_LEVEL;
-		killedPersonFailtxt.text = killedCOunt.ToString() + "/" + UpgradeParameters.instance.GetEnemyCount().ToString() + " People";
-		failEarnedMoneyText.text = "$" + killedCOunt;
-		earnMoney (killedCOunt);
+		killedPersonFailtxt.text = killedCount.ToString() + "/" + UpgradeParameters.instance.GetEnemyCount().ToString() + " People";
+		failEarnedMoneyText.text = "$" + killedCount;
+		earnMoney (killedCount);
 		failPanel.SetActive (true);
 		gamePanel.SetActive (false);
 	}
@@ -193,15 +193,15 @@ public class UiManager : MonoBehaviour {
 		u3_level_text.text = "lvl " + U3_LEVEL;
 		u4_level_text.text = "lvl " + U4_LEVEL;
 
-		u1_cost_text.text = "$" + getUpgradePrize (1).ToString("N0");
-		u2_cost_text.text = "$" + getUpgradePrize (2).ToString("N0");
-		u3_cost_text.text = "$" + getUpgradePrize (3).ToString("N0");
-		u4_cost_text.text = "$" + getUpgradePrize (4).ToString("N0");
+		u1_cost_text.text = "$" + getUpgradePrice (1).ToString("N0");
+		u2_cost_text.text = "$" + getUpgradePrice (2).ToString("N0");
+		u3_cost_text.text = "$" + getUpgradePrice (3).ToString("N0");
+		u4_cost_text.text = "$" + getUpgradePrice (4).ToString("N0");
 
-		u1_Image.sprite = money >= getUpgradePrize (1) ? buttonEnableImage : buttonDisableImage;
-		u2_Image.sprite = money >= getUpgradePrize (2) ? buttonEnableImage : buttonDisableImage;
-		u3_Image.sprite = money >= getUpgradePrize (3) ? buttonEnableImage : buttonDisableImage;
-		u4_Image.sprite = money >= getUpgradePrize (4) ? buttonEnableImage : buttonDisableImage;
+		u1_Image.sprite = money >= getUpgradePrice (1) ? buttonEnableImage : buttonDisableImage;
+		u2_Image.sprite = money >= getUpgradePrice (2) ? buttonEnableImage : buttonDisableImage;
+		u3_Image.sprite = money >= getUpgradePrice (3) ? buttonEnableImage : buttonDisableImage;
+		u4_Image.sprite = money >= getUpgradePrice (4) ? buttonEnableImage : buttonDisableImage;
 	}
 
 	double get24HourIdlePrize(){
@@ -229,40 +229,40 @@ public class UiManager : MonoBehaviour {
 	}
 
 	public void upgradeClicked(int upgrade_id){
-		double upgradePrize = 0;
-		upgradePrize = getUpgradePrize (upgrade_id);
+		double upgradePrice = 0;
+		upgradePrice = getUpgradePrice (upgrade_id);
 		switch (upgrade_id) {
 		case 1:
-			if (money >= upgradePrize) {
-				money -= upgradePrize;
+			if (money >= upgradePrice) {
+				money -= upgradePrice;
 				U1_LEVEL ++;
 				checkForButtonStatus ();
 			}
 			break;
 		case 2:
-			if (money >= upgradePrize) {
-				money -= upgradePrize;
+			if (money >= upgradePrice) {
+				money -= upgradePrice;
 				U2_LEVEL ++;
 				checkForButtonStatus ();
 			}
 			break;
 		case 3:
-			if (money >= upgradePrize) {
-				money -= upgradePrize;
+			if (money >= upgradePrice) {
+				money -= upgradePrice;
 				U3_LEVEL ++;
 				checkForButtonStatus ();
 			}
 			break;
 		case 4:
-			if (money >= upgradePrize) {
-				money -= upgradePrize;
+			if (money >= upgradePrice) {
+				money -= upgradePrice;
 				U4_LEVEL ++;
 				checkForButtonStatus ();
 			}
 			break;
 		}
 	}
-	double getUpgradePrize(int upgrade_id){
+	double getUpgradePrice(int upgrade_id){
 		int levelOfUpgrade = U1_LEVEL;
 		if (upgrade_id == 1)
 			levelOfUpgrade = U1_LEVEL;
