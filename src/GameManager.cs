@@ -53,7 +53,7 @@ public class GameManager : MonoBehaviour
     void MyStart()
     {
         if (rightWall != null && upperWall != null)
-            renderArea = new Vector2(rightWall.position.x - (1f), upperWall.position.z - (1f));
+            renderArea = new Vector2(rightWall.position.x - 1f, upperWall.position.z - 1f);
         Debug.Log("playable " + renderSideCount);
     }
 

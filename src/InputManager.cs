@@ -61,12 +61,11 @@ public class InputManager : MonoBehaviour {
 			float _speed = currentPos.x - lastWorldPosX;
 			lastWorldPosX = currentPos.x;
 			lastMousePos = Input.mousePosition;
-			Vector3 targetDirection;
-			targetDirection = imlec.position - gun.position;
+			Vector3 targetDirection = imlec.position - gun.position;
 			targetDirection.Normalize ();
 			gun.forward = targetDirection;
 			Vector3 newStartPos = UnityEngine.Random.insideUnitSphere * 0.1f;
-			newStartPos = new Vector3(newStartPos.x, newStartPos.y, newStartPos.z) + spawnPoint.position;
+			newStartPos += spawnPoint.position;
 
 			timeBetweenWaterDrop -= Time.deltaTime;
 

@@ -229,8 +229,7 @@ public class UiManager : MonoBehaviour {
 	}
 
 	public void upgradeClicked(int upgrade_id){
-		double upgradePrice = 0;
-		upgradePrice = getUpgradePrice (upgrade_id);
+		double upgradePrice = getUpgradePrice (upgrade_id);
 		switch (upgrade_id) {
 		case 1:
 			if (money >= upgradePrice) {
